@@ -14,8 +14,13 @@ public class BaiduAdManager : MonoBehaviour
         }
     }
 
-    void Start()
+    IEnumerator Start()
     {
+        // Offline, Awake defers BaiduAds.Init, so the interstitial exists only once WaitAndInit has
+        // run.
+        while (BaiduAds.interstitialAd == null)
+            yield return null;
+
         BaiduAds.interstitialAd.InterstitialAdPresent = () =>
         {
             lornelin.Analytic.Instance.InterstitialAdFinish();

@@ -1,4 +1,3 @@
-using FBAnalyticsManager;
 using System.Collections.Generic;
 using UnityEngine;
 
