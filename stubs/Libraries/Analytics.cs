@@ -17,10 +17,7 @@ namespace Facebook.Unity
       onInitComplete?.Invoke();
     }
 
-    public static void ActivateApp()
-    {
-      UnityEngine.Analytics.AnalyticsEvent.Send("Facebook", "ActivateApp");
-    }
+    public static void ActivateApp() => UnityEngine.Analytics.AnalyticsEvent.Send("Facebook", "ActivateApp");
 
     public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
     {
@@ -41,25 +38,13 @@ namespace GameAnalyticsSDK
 
   public static class GameAnalytics
   {
-    public static void Initialize()
-    {
-      UnityEngine.Analytics.AnalyticsEvent.Send("GameAnalytics", "Initialize");
-    }
+    public static void Initialize() => UnityEngine.Analytics.AnalyticsEvent.Send("GameAnalytics", "Initialize");
 
-    public static void NewProgressionEvent(GAProgressionStatus progressionStatus, string progression)
-    {
-      UnityEngine.Analytics.AnalyticsEvent.Send("GameAnalytics", "Progression " + progressionStatus + " " + progression);
-    }
+    public static void NewProgressionEvent(GAProgressionStatus progressionStatus, string progression) => UnityEngine.Analytics.AnalyticsEvent.Send("GameAnalytics", "Progression " + progressionStatus + " " + progression);
 
-    public static void NewProgressionEvent(GAProgressionStatus progressionStatus, string progression, int score)
-    {
-      UnityEngine.Analytics.AnalyticsEvent.Send("GameAnalytics", "Progression " + progressionStatus + " " + progression + " score " + score);
-    }
+    public static void NewProgressionEvent(GAProgressionStatus progressionStatus, string progression, int score) => UnityEngine.Analytics.AnalyticsEvent.Send("GameAnalytics", "Progression " + progressionStatus + " " + progression + " score " + score);
 
-    public static void NewDesignEvent(string eventName)
-    {
-      UnityEngine.Analytics.AnalyticsEvent.Send("GameAnalytics", "Design " + eventName);
-    }
+    public static void NewDesignEvent(string eventName) => UnityEngine.Analytics.AnalyticsEvent.Send("GameAnalytics", "Design " + eventName);
   }
 }
 

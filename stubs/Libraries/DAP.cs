@@ -17,10 +17,7 @@ namespace DAP
     public Action<int> VideoAdError;
     public Action<bool, bool> VideoAdEnd;
 
-    public VideoAd(int placementId)
-    {
-      this.placementId = placementId;
-    }
+    public VideoAd(int placementId) => this.placementId = placementId;
 
     public void LoadAd()
     {
@@ -28,10 +25,7 @@ namespace DAP
       VideoAdPlayable?.Invoke();
     }
 
-    public bool IsAdPlayable()
-    {
-      return playable;
-    }
+    public bool IsAdPlayable() => playable;
 
     public void PlayAdVideo()
     {
@@ -57,10 +51,7 @@ namespace DAP
     public Action InterstitialAdDismissed;
     public Action<int> InterstitialAdError;
 
-    public InterstitialAd(int placementId)
-    {
-      this.placementId = placementId;
-    }
+    public InterstitialAd(int placementId) => this.placementId = placementId;
 
     public void LoadAd()
     {

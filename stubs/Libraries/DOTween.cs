@@ -90,10 +90,7 @@ namespace DG.Tweening
     /// <summary>
     /// Stops the transform's tweens where they are, without completing them.
     /// </summary>
-    public static void DOKill(this Transform target)
-    {
-      tweens.RemoveAll(t => t.target == target);
-    }
+    public static void DOKill(this Transform target) => tweens.RemoveAll(t => t.target == target);
 
     private static Tweener Add(UnityEngine.Object target, float duration, Action<float> apply)
     {

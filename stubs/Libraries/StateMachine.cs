@@ -20,19 +20,13 @@ namespace MonsterLove.StateMachine
     private int changes;
     private Coroutine running;
 
-    private StateMachine(MonoBehaviour component)
-    {
-      this.component = component;
-    }
+    private StateMachine(MonoBehaviour component) => this.component = component;
 
     public event Action<T> Changed;
 
     public T State { get; private set; }
 
-    public static StateMachine<T> Initialize(MonoBehaviour component)
-    {
-      return new StateMachine<T>(component);
-    }
+    public static StateMachine<T> Initialize(MonoBehaviour component) => new StateMachine<T>(component);
 
     public static StateMachine<T> Initialize(MonoBehaviour component, T startState)
     {

@@ -35,19 +35,13 @@ namespace UniRx
 
   public static class ObservableExtensions
   {
-    public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext)
-    {
-      return source.Subscribe(new ActionObserver<T>(onNext));
-    }
+    public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) => source.Subscribe(new ActionObserver<T>(onNext));
 
     private class ActionObserver<T> : IObserver<T>
     {
       private readonly Action<T> onNext;
 
-      public ActionObserver(Action<T> onNext)
-      {
-        this.onNext = onNext;
-      }
+      public ActionObserver(Action<T> onNext) => this.onNext = onNext;
 
       public void OnNext(T value) => onNext(value);
 
@@ -63,10 +57,7 @@ namespace UniRx
   {
     private Action dispose;
 
-    public Subscription(Action dispose)
-    {
-      this.dispose = dispose;
-    }
+    public Subscription(Action dispose) => this.dispose = dispose;
 
     public void Dispose()
     {
@@ -83,15 +74,9 @@ namespace UniRx
     /// <summary>
     /// Emits 0 once, that much game time after each subscription.
     /// </summary>
-    public static IObservable<long> Timer(TimeSpan dueTime)
-    {
-      return new TimerSource((float)dueTime.TotalSeconds);
-    }
+    public static IObservable<long> Timer(TimeSpan dueTime) => new TimerSource((float)dueTime.TotalSeconds);
 
-    public static IObservable<bool> EveryApplicationPause()
-    {
-      return pauses;
-    }
+    public static IObservable<bool> EveryApplicationPause() => pauses;
 
     [RuntimeInitializeOnLoadMethod]
     private static void CreateDriver()
@@ -112,10 +97,7 @@ namespace UniRx
     {
       private readonly float seconds;
 
-      public TimerSource(float seconds)
-      {
-        this.seconds = seconds;
-      }
+      public TimerSource(float seconds) => this.seconds = seconds;
 
       public IDisposable Subscribe(IObserver<long> observer)
       {
@@ -137,10 +119,7 @@ namespace UniRx
         }
       }
 
-      private void OnApplicationPause(bool paused)
-      {
-        pauses.OnNext(paused);
-      }
+      private void OnApplicationPause(bool paused) => pauses.OnNext(paused);
     }
   }
 }

@@ -16,10 +16,7 @@ namespace Zenject
   {
     private readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
 
-    public void BindInstance<T>(T instance)
-    {
-      instances[typeof(T)] = instance;
-    }
+    public void BindInstance<T>(T instance) => instances[typeof(T)] = instance;
 
     /// <summary>
     /// Sets every [Inject] field, private ones and base classes' too, that has a bound instance.

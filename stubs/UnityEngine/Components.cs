@@ -20,14 +20,14 @@ namespace UnityEngine
 
     public Vector2 position
     {
-      get { return transform.position; }
-      set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
+      get => transform.position;
+      set => transform.position = new Vector3(value.x, value.y, transform.position.z);
     }
 
     public float rotation
     {
-      get { return transform.rotation.eulerAngles.z; }
-      set { transform.rotation = Quaternion.Euler(0f, 0f, value); }
+      get => transform.rotation.eulerAngles.z;
+      set => transform.rotation = Quaternion.Euler(0f, 0f, value);
     }
 
     public void WakeUp()
@@ -81,7 +81,7 @@ namespace UnityEngine
 
     public int positionCount
     {
-      get { return points.Count; }
+      get => points.Count;
       set
       {
         while (points.Count < value) points.Add(Vector3.zero);
@@ -89,20 +89,11 @@ namespace UnityEngine
       }
     }
 
-    public void SetPosition(int index, Vector3 position)
-    {
-      points[index] = position;
-    }
+    public void SetPosition(int index, Vector3 position) => points[index] = position;
 
-    public Vector3 GetPosition(int index)
-    {
-      return points[index];
-    }
+    public Vector3 GetPosition(int index) => points[index];
 
-    internal override IEnumerable<Vector3> Points()
-    {
-      return points.Select(p => useWorldSpace ? p : transform.position + p);
-    }
+    internal override IEnumerable<Vector3> Points() => points.Select(p => useWorldSpace ? p : transform.position + p);
   }
 
   /// <summary>
@@ -132,20 +123,14 @@ namespace UnityEngine
 
   public class Animator : Behaviour
   {
-    public void SetTrigger(string trigger)
-    {
-      Debug.Log("[Animator] " + name + ": " + trigger);
-    }
+    public void SetTrigger(string trigger) => Debug.Log("[Animator] " + name + ": " + trigger);
   }
 
   public class ParticleSystem : Component
   {
     public int particleCount { get; private set; }
 
-    public void Emit(int count)
-    {
-      particleCount += count;
-    }
+    public void Emit(int count) => particleCount += count;
   }
 
   public class AudioClip : Object
@@ -159,20 +144,11 @@ namespace UnityEngine
 
     public bool isPlaying { get; private set; }
 
-    public void Play()
-    {
-      isPlaying = true;
-    }
+    public void Play() => isPlaying = true;
 
-    public void Stop()
-    {
-      isPlaying = false;
-    }
+    public void Stop() => isPlaying = false;
 
-    public void PlayOneShot(AudioClip clip)
-    {
-      Debug.Log("[Audio] " + clip);
-    }
+    public void PlayOneShot(AudioClip clip) => Debug.Log("[Audio] " + clip);
   }
 }
 

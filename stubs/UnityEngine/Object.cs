@@ -13,14 +13,11 @@ namespace UnityEngine
 
     public virtual string name
     {
-      get { return ownName; }
-      set { ownName = value; }
+      get => ownName;
+      set => ownName = value;
     }
 
-    public static void Destroy(Object obj)
-    {
-      Player.Destroy(obj);
-    }
+    public static void Destroy(Object obj) => Player.Destroy(obj);
 
     public static void DontDestroyOnLoad(Object obj)
     {
@@ -49,25 +46,13 @@ namespace UnityEngine
       return !(a == b);
     }
 
-    private static bool Alive(Object obj)
-    {
-      return !ReferenceEquals(obj, null) && !obj.destroyed;
-    }
+    private static bool Alive(Object obj) => !ReferenceEquals(obj, null) && !obj.destroyed;
 
-    public override bool Equals(object other)
-    {
-      return base.Equals(other);
-    }
+    public override bool Equals(object other) => base.Equals(other);
 
-    public override int GetHashCode()
-    {
-      return base.GetHashCode();
-    }
+    public override int GetHashCode() => base.GetHashCode();
 
-    public override string ToString()
-    {
-      return name;
-    }
+    public override string ToString() => name;
   }
 
   public sealed class GameObject : Object
@@ -95,35 +80,17 @@ namespace UnityEngine
 
     public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-    public void SetActive(bool value)
-    {
-      Player.SetActive(this, value);
-    }
+    public void SetActive(bool value) => Player.SetActive(this, value);
 
-    public T GetComponent<T>()
-    {
-      return components.OfType<T>().FirstOrDefault();
-    }
+    public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-    public T AddComponent<T>() where T : Component, new()
-    {
-      return Player.AddComponent(this, new T());
-    }
+    public T AddComponent<T>() where T : Component, new() => Player.AddComponent(this, new T());
 
-    public bool CompareTag(string tag)
-    {
-      return this.tag == tag;
-    }
+    public bool CompareTag(string tag) => this.tag == tag;
 
-    public static GameObject FindGameObjectWithTag(string tag)
-    {
-      return FindGameObjectsWithTag(tag).FirstOrDefault();
-    }
+    public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 
-    public static GameObject[] FindGameObjectsWithTag(string tag)
-    {
-      return Player.objects.Where(o => o.activeInHierarchy && o.tag == tag).ToArray();
-    }
+    public static GameObject[] FindGameObjectsWithTag(string tag) => Player.objects.Where(o => o.activeInHierarchy && o.tag == tag).ToArray();
   }
 
   public class Component : Object
@@ -136,14 +103,11 @@ namespace UnityEngine
 
     public override string name
     {
-      get { return gameObject.name; }
-      set { gameObject.name = value; }
+      get => gameObject.name;
+      set => gameObject.name = value;
     }
 
-    public T GetComponent<T>()
-    {
-      return gameObject.GetComponent<T>();
-    }
+    public T GetComponent<T>() => gameObject.GetComponent<T>();
   }
 
   public class Behaviour : Component
@@ -153,20 +117,11 @@ namespace UnityEngine
 
   public class MonoBehaviour : Behaviour
   {
-    public Coroutine StartCoroutine(IEnumerator routine)
-    {
-      return Player.StartCoroutine(this, routine);
-    }
+    public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
 
-    public void StopCoroutine(IEnumerator routine)
-    {
-      Player.coroutines.Where(c => c.routine == routine).ToList().ForEach(Player.Stop);
-    }
+    public void StopCoroutine(IEnumerator routine) => Player.coroutines.Where(c => c.routine == routine).ToList().ForEach(Player.Stop);
 
-    public void StopCoroutine(Coroutine routine)
-    {
-      Player.Stop(routine);
-    }
+    public void StopCoroutine(Coroutine routine) => Player.Stop(routine);
   }
 
   /// <summary>
@@ -184,14 +139,14 @@ namespace UnityEngine
 
     public Vector3 position
     {
-      get { return parent == null ? localPosition : parent.position + localPosition; }
-      set { localPosition = parent == null ? value : value - parent.position; }
+      get => parent == null ? localPosition : parent.position + localPosition;
+      set => localPosition = parent == null ? value : value - parent.position;
     }
 
     public Quaternion rotation
     {
-      get { return localRotation; }
-      set { localRotation = value; }
+      get => localRotation;
+      set => localRotation = value;
     }
 
     public void SetParent(Transform newParent)

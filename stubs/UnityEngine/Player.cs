@@ -31,10 +31,7 @@ namespace UnityEngine
     /// <summary>
     /// A scene is code that creates its GameObjects, as the scene file would.
     /// </summary>
-    public static void AddScene(string name, Action build)
-    {
-      scenes[name] = build;
-    }
+    public static void AddScene(string name, Action build) => scenes[name] = build;
 
     /// <summary>
     /// A fresh start: what an earlier run left is destroyed, time starts again, the
@@ -93,20 +90,14 @@ namespace UnityEngine
     /// <summary>
     /// The finger at a screen position, pressed or not; the next frame sees it.
     /// </summary>
-    public static void Pointer(Vector2 screenPosition, bool pressed)
-    {
-      Input.Feed(screenPosition, pressed);
-    }
+    public static void Pointer(Vector2 screenPosition, bool pressed) => Input.Feed(screenPosition, pressed);
 
     public static void Pause(bool paused)
     {
       foreach (MonoBehaviour behaviour in Live<MonoBehaviour>()) Send(behaviour, "OnApplicationPause", paused);
     }
 
-    internal static IEnumerable<T> Live<T>()
-    {
-      return components.Where(c => c is T && c.gameObject.activeInHierarchy).Cast<T>().ToList();
-    }
+    internal static IEnumerable<T> Live<T>() => components.Where(c => c is T && c.gameObject.activeInHierarchy).Cast<T>().ToList();
 
     private static List<MonoBehaviour> Running() => Live<MonoBehaviour>().Where(Runs).ToList();
 
@@ -230,10 +221,7 @@ namespace UnityEngine
       coroutines.Remove(coroutine);
     }
 
-    private static void StopCoroutines(Component owner)
-    {
-      coroutines.Where(c => c.owner == owner).ToList().ForEach(Stop);
-    }
+    private static void StopCoroutines(Component owner) => coroutines.Where(c => c.owner == owner).ToList().ForEach(Stop);
 
     private static void Step(Coroutine coroutine)
     {

@@ -23,10 +23,7 @@ namespace UnityEngine
     public static void LogError(object message) => Write(message, LogType.Error, "");
     public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 
-    public static void LogException(Exception exception)
-    {
-      Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace ?? "");
-    }
+    public static void LogException(Exception exception) => Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace ?? "");
 
     private static void Write(object message, LogType type, string stackTrace)
     {
@@ -60,14 +57,11 @@ namespace UnityEngine
 
     public static string persistentDataPath
     {
-      get { return dataPath ?? Path.Combine(Directory.GetCurrentDirectory(), "PersistentData"); }
-      set { dataPath = value; }
+      get => dataPath ?? Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");
+      set => dataPath = value;
     }
 
-    internal static void Raise(string condition, string stackTrace, LogType type)
-    {
-      logMessageReceived?.Invoke(condition, stackTrace, type);
-    }
+    internal static void Raise(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
   }
 
   /// <summary>
@@ -124,10 +118,7 @@ namespace UnityEngine
       held = pressed;
     }
 
-    internal static void EndFrame()
-    {
-      down = up = false;
-    }
+    internal static void EndFrame() => down = up = false;
   }
 
   [AttributeUsage(AttributeTargets.Field)]
@@ -149,20 +140,14 @@ namespace UnityEngine
   {
     internal readonly float seconds;
 
-    public WaitForSeconds(float seconds)
-    {
-      this.seconds = seconds;
-    }
+    public WaitForSeconds(float seconds) => this.seconds = seconds;
   }
 
   public class WaitForSecondsRealtime
   {
     internal readonly float seconds;
 
-    public WaitForSecondsRealtime(float seconds)
-    {
-      this.seconds = seconds;
-    }
+    public WaitForSecondsRealtime(float seconds) => this.seconds = seconds;
   }
 
   public class WaitForEndOfFrame
@@ -195,10 +180,7 @@ namespace UnityEngine.SceneManagement
 
   public class Scene
   {
-    internal Scene(string name)
-    {
-      this.name = name;
-    }
+    internal Scene(string name) => this.name = name;
 
     public string name { get; }
   }
