@@ -241,6 +241,8 @@ public class GameTests : IDisposable
 		Assert.Equal(1f, FlashUI.Instance.GetComponent<Image>().color.a);
 		Assert.Contains("Facebook RestartLevel Level=level0", GameLog.Lines);
 		Assert.DoesNotContain("Facebook RewardedAdStart", GameLog.Lines);
+		// Play is told last, so the game music plays again.
+		Assert.Equal("gameMusic", UnityEngine.Object.FindObjectsOfType<AudioSource>()[1].clip.name);
 		Assert.False(GamePlayManager.Instance.isLevelStarted);
 		Player.Wait(1f);
 		Assert.Equal(new Vector3(-1f, 4f, 0f), cakes[0].transform.position);
