@@ -47,6 +47,7 @@ public class GameTests : IDisposable
 {
 	private static readonly Vector2 dragFrom = new Vector2(340f, 1170f);
 	private static readonly Vector2 dragTo = new Vector2(740f, 1170f);
+	private static readonly FieldInfo gameDataInstance = typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
 
 	public GameTests()
 	{
@@ -65,7 +66,7 @@ public class GameTests : IDisposable
 	/// </summary>
 	private static void NewLaunch(string dataPath = null, bool online = true)
 	{
-		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		gameDataInstance.SetValue(null, null);
 		BaiduAds.videoAd = null;
 		BaiduAds.interstitialAd = null;
 		BaiduAds.isIntAdLoaded = false;
@@ -99,7 +100,7 @@ public class GameTests : IDisposable
 	/// </summary>
 	private static GameData Reload()
 	{
-		typeof(GameData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		gameDataInstance.SetValue(null, null);
 		return GameData.Instance;
 	}
 
