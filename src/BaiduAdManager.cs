@@ -71,18 +71,16 @@ public class BaiduAdManager : MonoBehaviour
     {
         lornelin.Analytic.Instance.RewardedAdStart();
         // Both handlers are reassigned on every call, so only the most recent caller's callback
-        // gets the result.
+        // gets the result; the caller reports it.
         BaiduAds.videoAd.VideoAdEnd = (isSuccessfulView, isCallToActionClicked) =>
         {
             result(isSuccessfulView);
-            lornelin.Analytic.Instance.RewardedAdFinish();
             Debug.Log("VideoAD view result: " + isSuccessfulView);
         };
 
         BaiduAds.videoAd.VideoAdError = (int code) =>
         {
             result(false);
-            lornelin.Analytic.Instance.RewardedAdSkip();
             Debug.Log("VideoAD view result: error " + code);
         };
 

@@ -147,6 +147,8 @@ public class GameData
 					gameData.Save();
 				}
 				ProcessData(gameData);
+				gameData.LaunchesCount++;
+				gameData.Save();
 				return gameData;
 			}
 			catch (Exception exception)

@@ -78,6 +78,8 @@ public class GamePlayManager : MonoBehaviour
 
 	private bool itemsStopped;
 
+	private IDisposable finishTimer;
+
 	public static GamePlayManager Instance
 	{
 		get
@@ -119,6 +121,9 @@ public class GamePlayManager : MonoBehaviour
 	private void Idle_Enter()
 	{
 		Debug.Log("[GC] Entering idle state...");
+		// A pending finish and the fail check belong to the level being left.
+		finishTimer?.Dispose();
+		isLevelStarted = false;
 	}
 
 	private IEnumerator Start_Enter()
@@ -149,6 +154,7 @@ public class GamePlayManager : MonoBehaviour
 
 	private void Restart_Enter()
 	{
+		finishTimer?.Dispose();
 		Analytic.Instance.RestartLevel(GameController.Instance.GetCurrentLevelName());
 		Debug.Log("[GC] Enter restart level");
 		// RestartLevel increments the counter before entering, so the second and later restarts
@@ -193,8 +199,8 @@ public class GamePlayManager : MonoBehaviour
 			{
 				liveElement.gameObject.SetActive(true);
 				liveElement.isEaten = false;
+				liveElement.item.ResetState();
 			}
-			liveElement.item.ResetState();
 			// Gravity stays off until the next completed line, so items wait in place.
 			liveElement.rigidBody.gravityScale = 0f;
 			liveElement.rigidBody.velocity = Vector3.zero;
@@ -248,12 +254,12 @@ public class GamePlayManager : MonoBehaviour
 		yield return new WaitForSeconds(2f);
 		while (isLevelStarted)
 		{
-			// Stuck means no uneaten visible element and no visible line is moving. That is only a
+			// Stuck means no uneaten visible cake and no visible line is moving. That is only a
 			// failure while items remain uncollected.
 			itemsStopped = true;
 			foreach (LiveElement liveElement in liveElements)
 			{
-				if (!liveElement.isEaten && Vector2.zero != liveElement.rigidBody.velocity && liveElement.item.isVisible)
+				if (liveElement.isCollectable && !liveElement.isEaten && Vector2.zero != liveElement.rigidBody.velocity && liveElement.item.isVisible)
 				{
 					itemsStopped = false;
 				}
@@ -390,10 +396,10 @@ public class GamePlayManager : MonoBehaviour
 			liveElement.isEaten = true;
 			itemsCollected++;
 			// This is reached only once per attempt, and CheckFail exits as soon as the counts
-			// match, so no fail is raised during the delay.
+			// match, so no fail is raised during the delay. A restart or Idle cancels the timer.
 			if (itemsCollected == itemsToCollect)
 			{
-				Observable.Timer(TimeSpan.FromMilliseconds(delayOnLast)).Subscribe(delegate
+				finishTimer = Observable.Timer(TimeSpan.FromMilliseconds(delayOnLast)).Subscribe(delegate
 				{
 					fsm.ChangeState(State.Finish);
 					SFX.LevelCompleted();

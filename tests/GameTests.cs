@@ -109,6 +109,24 @@ public class GameTests : IDisposable
 		return GameObject.FindGameObjectsWithTag("Collect");
 	}
 
+	/// <summary>
+	/// A moving part tagged "Dynamic", left of the line: it falls with the cakes and is never eaten.
+	/// </summary>
+	private static GameObject Crate()
+	{
+		GameObject crate = new GameObject("Crate") { tag = "Dynamic" };
+		crate.transform.position = new Vector3(-8f, 6f, 0f);
+		crate.AddComponent<Rigidbody2D>().gravityScale = 0f;
+		return crate;
+	}
+
+	private static void DrawAndWaitUntilBothCakesAreEaten()
+	{
+		GameLog.Lines.Clear();
+		Program.Drag(dragFrom, dragTo);
+		Assert.True(Program.WaitFor(() => GameLog.Lines.Count(line => line == "Eat element: Cake") == 2, 5f));
+	}
+
 	[Fact]
 	public void Boot_OpensTheGameAfterTheSplash_ShowsTheMainMenu_AndActivatesFacebookOnResume()
 	{
@@ -211,6 +229,8 @@ public class GameTests : IDisposable
 	public void Fail_Level1EndsInTheFailPanel_AndRestartPlaysItAgain()
 	{
 		Boot();
+		// The crate keeps falling; only the cakes count for a stuck board.
+		Crate();
 		PlayLevel(() => GameController.Instance.PlayLevelId(1));
 		Program.Drag(dragFrom, dragTo);
 		Assert.True(Program.WaitFor(() => Program.State == GameController.State.FailFinished, 10f));
@@ -227,9 +247,11 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void InGameRestart_PutsTheCakesBack_ThenShowsTheHint_AndOffersTheVideoOnTheSecond()
+	public void InGameRestart_PutsTheCakesBack_ThenShowsTheHint_OffersTheVideoOnTheSecond_AndCancelsAPendingFinish()
 	{
-		PlayLevel0();
+		Boot();
+		GameObject crate = Crate();
+		PlayLevel(GameController.Instance.ContinuePlay);
 		Program.Drag(dragFrom, dragTo);
 		Player.Wait(1f);
 		GameObject[] cakes = Cakes();
@@ -238,7 +260,8 @@ public class GameTests : IDisposable
 		GameController.Instance.RestartLevelFromIngame();
 		Assert.Equal(new Vector3(-1f, 4f, 0f), cakes[0].transform.position);
 		Assert.Equal(new Vector3(1f, 8f, 0f), cakes[1].transform.position);
-		Assert.All(cakes, cake => Assert.Equal(Vector2.zero, cake.GetComponent<Rigidbody2D>().velocity));
+		Assert.Equal(new Vector3(-8f, 6f, 0f), crate.transform.position);
+		Assert.All(cakes.Append(crate), part => Assert.Equal(Vector2.zero, part.GetComponent<Rigidbody2D>().velocity));
 		Assert.Equal(1f, FlashUI.Instance.GetComponent<Image>().color.a);
 		Assert.Contains("Facebook RestartLevel Level=level0", GameLog.Lines);
 		Assert.DoesNotContain("Facebook RewardedAdStart", GameLog.Lines);
@@ -255,6 +278,18 @@ public class GameTests : IDisposable
 		Assert.Contains("Facebook RewardedAdFinish", GameLog.Lines);
 		Assert.True(LevelHint.Instance.gameObject.activeSelf);
 		Assert.Equal(GamePlayManager.State.Play, GamePlayManager.Instance.CurrentState);
+
+		// A restart, or leaving for the menu, within the delay after the last cake: no finish follows.
+		DrawAndWaitUntilBothCakesAreEaten();
+		GameController.Instance.RestartLevelFromIngame();
+		Player.Wait(4f);
+		Assert.Equal(GamePlayManager.State.Play, GamePlayManager.Instance.CurrentState);
+		Assert.DoesNotContain("[Audio] levelCompleted", GameLog.Lines);
+		DrawAndWaitUntilBothCakesAreEaten();
+		GameController.Instance.GoToMainMenu();
+		Player.Wait(4f);
+		Assert.Equal(GameController.State.MainMenu, Program.State);
+		Assert.False(Reload().UnlockedLevels[0].IsFinished);
 	}
 
 	[Fact]
