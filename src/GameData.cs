@@ -104,7 +104,7 @@ public class GameData
 		LastDailyActivity = DateTime.Now;
 		isDailyUpdateNeeded = true;
 		UnlockedLevels = new List<LevelStatus>();
-		for (int i = 0; i <= 99; i++)
+		for (int i = 0; i <= MaxLevelId; i++)
 		{
 			UnlockedLevels.Add(new LevelStatus
 			{
@@ -134,12 +134,12 @@ public class GameData
 	private static GameData LoadOrCreate()
 	{
 		// A missing key returns the null default, sending a first launch to the create path.
-		string @string = PlayerPrefs.GetString(blockName, null);
-		if (@string != null)
+		string json = PlayerPrefs.GetString(blockName, null);
+		if (json != null)
 		{
 			try
 			{
-				GameData gameData = JsonConvert.DeserializeObject<GameData>(@string);
+				GameData gameData = JsonConvert.DeserializeObject<GameData>(json);
 				if (gameData == null)
 				{
 					gameData = new GameData();
@@ -157,17 +157,17 @@ public class GameData
 				Debug.LogException(exception);
 			}
 		}
-		GameData gameData2 = new GameData();
-		gameData2.Init();
+		GameData newGameData = new GameData();
+		newGameData.Init();
 		// Fresh data starts at 0, so this makes 1 and FirstLaunch fires whenever a new save is
 		// created.
-		gameData2.LaunchesCount++;
-		gameData2.Save();
-		if (gameData2.LaunchesCount <= 1)
+		newGameData.LaunchesCount++;
+		newGameData.Save();
+		if (newGameData.LaunchesCount <= 1)
 		{
 			Analytic.Instance.FirstLaunch();
 		}
-		return gameData2;
+		return newGameData;
 	}
 
 	public void AddCoins(int amountToAdd)
@@ -234,7 +234,7 @@ public class GameData
 
 	public int GetNextPlayableLevelId()
 	{
-		int num = 0;
+		int nextLevelId = 0;
 		// The first unfinished level in list order wins. If all are finished, it is the one after
 		// LastFinishedLevel, wrapping 99 to 0.
 		LevelStatus levelStatus = UnlockedLevels.Find((LevelStatus p) => !p.IsFinished);
@@ -242,11 +242,11 @@ public class GameData
 		{
 			return levelStatus.LevelId;
 		}
-		num = LastFinishedLevel + 1;
-		if (num > 99)
+		nextLevelId = LastFinishedLevel + 1;
+		if (nextLevelId > MaxLevelId)
 		{
-			num = 0;
+			nextLevelId = 0;
 		}
-		return num;
+		return nextLevelId;
 	}
 }
