@@ -107,7 +107,7 @@ public class GamePlayManager : MonoBehaviour
 		if (_instance != null)
 		{
 			Debug.LogError("Same instance of GamePlayManager already exist on scene... suicide....");
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 		else
 		{
@@ -287,10 +287,10 @@ public class GamePlayManager : MonoBehaviour
 
 	public void SwitchHint(bool active)
 	{
-		GameObject gameObject = GameObject.FindGameObjectWithTag("Hint");
-		if (!(null == gameObject))
+		GameObject hint = GameObject.FindGameObjectWithTag("Hint");
+		if (null != hint)
 		{
-			gameObject.gameObject.SetActive(active);
+			hint.SetActive(active);
 		}
 	}
 
@@ -303,7 +303,7 @@ public class GamePlayManager : MonoBehaviour
 	{
 		foreach (LiveElement liveElement in liveElements)
 		{
-			liveElement.rigidBody.gravityScale = (float)(gravityEnabled ? 1 : 0);
+			liveElement.rigidBody.gravityScale = gravityEnabled ? 1 : 0;
 			// Turning gravity off also zeroes velocities, so elements freeze instead of drifting.
 			if (!gravityEnabled)
 			{
@@ -338,44 +338,42 @@ public class GamePlayManager : MonoBehaviour
 	{
 		// Only "Collect" objects with a Rigidbody2D count toward itemsToCollect. "Dynamic" ones
 		// are only restored on restart, and objects without a Rigidbody2D are skipped.
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Collect");
+		GameObject[] taggedObjects = GameObject.FindGameObjectsWithTag("Collect");
 		itemsToCollect = 0;
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject taggedObject in taggedObjects)
 		{
-			Rigidbody2D component = gameObject.GetComponent<Rigidbody2D>();
-			if (component != null)
+			Rigidbody2D body = taggedObject.GetComponent<Rigidbody2D>();
+			if (body != null)
 			{
 				LiveElement liveElement = new LiveElement
 				{
-					gameObject = gameObject,
-					rigidBody = component,
+					gameObject = taggedObject,
+					rigidBody = body,
 					isCollectable = true
 				};
-				liveElement.savedPos = gameObject.transform.localPosition;
-				liveElement.savedRot = gameObject.transform.localRotation;
-				liveElement.savedScale = gameObject.transform.localScale;
-				liveElement.item = gameObject.GetComponent<CollectableItem>();
+				liveElement.savedPos = taggedObject.transform.localPosition;
+				liveElement.savedRot = taggedObject.transform.localRotation;
+				liveElement.savedScale = taggedObject.transform.localScale;
+				liveElement.item = taggedObject.GetComponent<CollectableItem>();
 				liveElements.Add(liveElement);
 				itemsToCollect++;
 			}
 		}
-		array = GameObject.FindGameObjectsWithTag("Dynamic");
-		array2 = array;
-		foreach (GameObject gameObject2 in array2)
+		taggedObjects = GameObject.FindGameObjectsWithTag("Dynamic");
+		foreach (GameObject taggedObject in taggedObjects)
 		{
-			Rigidbody2D component2 = gameObject2.GetComponent<Rigidbody2D>();
-			if (component2 != null)
+			Rigidbody2D body = taggedObject.GetComponent<Rigidbody2D>();
+			if (body != null)
 			{
-				LiveElement liveElement2 = new LiveElement
+				LiveElement liveElement = new LiveElement
 				{
-					gameObject = gameObject2,
-					rigidBody = component2
+					gameObject = taggedObject,
+					rigidBody = body
 				};
-				liveElement2.savedPos = gameObject2.transform.localPosition;
-				liveElement2.savedRot = gameObject2.transform.localRotation;
-				liveElement2.savedScale = gameObject2.transform.localScale;
-				liveElements.Add(liveElement2);
+				liveElement.savedPos = taggedObject.transform.localPosition;
+				liveElement.savedRot = taggedObject.transform.localRotation;
+				liveElement.savedScale = taggedObject.transform.localScale;
+				liveElements.Add(liveElement);
 			}
 		}
 		Debug.Log("Collected: " + liveElements.Count + " elements...");
