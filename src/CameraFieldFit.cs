@@ -22,9 +22,7 @@ public class CameraFieldFit : MonoBehaviour
 		float currH = Screen.height;
 		float currAspect = currW / currH;
 
-		float scaleHW = currW / currH;
-
-		float unitsW = currW / scaleHW;
+		float unitsW = currW / currAspect;
 		float unitsAtCurrW = currW / aspect;
 
 		// This reduces to aspect / currAspect. A 1080x2340 screen has aspect 0.4615 against
